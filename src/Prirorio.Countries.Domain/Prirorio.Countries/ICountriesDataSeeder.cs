@@ -1,0 +1,8 @@
+using System.Threading.Tasks;
+
+namespace Prirorio.Countries;
+
+public interface ICountriesDataSeeder
+{
+    Task SeedAsync();
+}
