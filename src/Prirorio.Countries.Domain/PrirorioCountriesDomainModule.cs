@@ -23,6 +23,7 @@ public class PrirorioCountriesDomainModule : PrirorioModule, IOnConfigureAutoMap
         services.Configure<TreeCodeOptions>(options =>
         {
             options.Configure<Country>(5, "/");
+            options.Configure<Region>(5, "/");
         });
     }
 

@@ -69,7 +69,7 @@ public class CountryStore : ICountryStore
 
             await using var uow = UnitOfWorkManager.Begin();
 
-            var q = await CountryRepository.WithParentAsync((await CountryRepository.GetQueryableAsync().ConfigureAwait(false), false)).ConfigureAwait(false);
+            var q = await CountryRepository.WithParentAsync(await CountryRepository.GetQueryableAsync().ConfigureAwait(false), false).ConfigureAwait(false);
             q = q.Where(x => keys.Select(k => new Guid(k)).Contains(x.ParentId ?? Guid.Empty));
             var counties = await q.ToListAsync(cancellationToken).ConfigureAwait(false);
 

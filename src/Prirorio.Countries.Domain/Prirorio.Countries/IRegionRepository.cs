@@ -1,0 +1,7 @@
+using Prirorio.Domain.Repositories;
+
+namespace Prirorio.Countries;
+
+public interface IRegionRepository : IRepository<Region>
+{
+}

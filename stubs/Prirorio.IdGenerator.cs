@@ -1,0 +1,7 @@
+// Stands in for the Prirorio framework (namespace Prirorio.IdGenerator).
+namespace Prirorio.IdGenerator;
+
+public class GuidGenerator
+{
+    public Guid Create() => Guid.NewGuid();
+}
