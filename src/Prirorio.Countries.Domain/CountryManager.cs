@@ -106,28 +106,22 @@ public class CountryManager : DomainService
         var config = _countryRepository.TreeCodeGenerator.GetConfiguration();
 
         var treeNamePrefix = string.Empty;
-        if (country.ParentId != parentId)
+        country.ParentId = parentId;
+        if (country.ParentId != null)
         {
-            country.ParentId = parentId;
-            if (country.ParentId != null)
-            {
-                var prefix = await _countryRepository.AsyncExecuter.FirstAsync(
-                    (await _countryRepository.GetQueryableAsync(cancellationToken).ConfigureAwait(false))
-                    .Where(x => x.Id == country.ParentId)
-                    .Select(x => new { x.TreeName }),
-                    cancellationToken).ConfigureAwait(false);
+            var prefix = await _countryRepository.AsyncExecuter.FirstAsync(
+                (await _countryRepository.GetQueryableAsync(cancellationToken).ConfigureAwait(false))
+                .Where(x => x.Id == country.ParentId)
+                .Select(x => new { x.TreeName }),
+                cancellationToken).ConfigureAwait(false);
 
-                treeNamePrefix = prefix.TreeName;
-            }
+            treeNamePrefix = prefix.TreeName;
         }
 
         name = name.Trim();
-        if ( country.Name != name || country.ShortName != shortname )
-        {
-            country.Name = name;
-            country.ShortName = shortname;
-            country.TreeName = treeNamePrefix == string.Empty ? country.Name : $"{treeNamePrefix}{config.Separator}{country.Name}";
-        }
+        country.Name = name;
+        country.ShortName = shortname;
+        country.TreeName = treeNamePrefix == string.Empty ? country.Name : $"{treeNamePrefix}{config.Separator}{country.Name}";
 
         if (pinyin.IsNullOrWhiteSpace())
         {

@@ -64,30 +64,24 @@ public class RegionManager : DomainService
     {
         var treeNameConfiguration = _regionRepository.TreeCodeGenerator.GetConfiguration();
         var parentName = string.Empty;
-        if (region.ParentId != parentId)
+        region.ParentId = parentId;
+        if (region.ParentId is not null)
         {
-            region.ParentId = parentId;
-            if (region.ParentId is not null)
-            {
-                parentName = (await _regionRepository.AsyncExecuter.FirstAsync(
-                    (await _regionRepository.GetQueryableAsync(cancellationToken).ConfigureAwait(false))
-                    .Where(x => x.Id == region.ParentId)
-                    .Select(x => new
-                    {
-                        x.TreeName
-                    }),
-                    cancellationToken).ConfigureAwait(false)).TreeName;
-            }
+            parentName = (await _regionRepository.AsyncExecuter.FirstAsync(
+                (await _regionRepository.GetQueryableAsync(cancellationToken).ConfigureAwait(false))
+                .Where(x => x.Id == region.ParentId)
+                .Select(x => new
+                {
+                    x.TreeName
+                }),
+                cancellationToken).ConfigureAwait(false)).TreeName;
         }
 
-        if (region.Name != name || region.ShortName != shortname)
-        {
-            region.Name = name;
-            region.ShortName = shortname;
-            region.TreeName = parentName == string.Empty
-                ? (region.ShortName ?? region.Name)
-                : $"{parentName}{treeNameConfiguration.Separator}{region.ShortName}";
-        }
+        region.Name = name;
+        region.ShortName = shortname;
+        region.TreeName = parentName == string.Empty
+            ? (region.ShortName ?? region.Name)
+            : $"{parentName}{treeNameConfiguration.Separator}{region.Name}";
 
         region.DisplayOrder = displayOrder;
         return region;
