@@ -62,7 +62,7 @@ public class Country : Entity<Guid>, ITree<Country>
         string areaCode = null,
         string lng = null,
         string lat = null
-        )
+        ) : this()
     {
         Id = id;
         ParentId = parentId;

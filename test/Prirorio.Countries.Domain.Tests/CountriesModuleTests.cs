@@ -69,6 +69,7 @@ public class CountriesModuleTests
 
         Assert.Equal(("北京", "中国/北京", "BEI JING", "B"), (beijing.Name, beijing.TreeName, beijing.Pinyin, beijing.PinyinFirst));
         Assert.Equal(("Paris", null, null), (paris.TreeName, paris.Pinyin, paris.PinyinFirst));
+        Assert.Empty(beijing.Childrens);
         await Assert.ThrowsAsync<ArgumentException>(() => manager.CreateAsync(null, " ", null!, 3));
     }
 
@@ -109,9 +110,8 @@ public class CountriesModuleTests
         await manager.UpdateAsync(shanghai, null, "上海市", "沪", 1);
         Assert.Equal("沪", shanghai.TreeName);
 
-        var region = new Region();
-        region.AddItem(ChinaId);
-        var exception = Assert.Throws<BusinessException>(() => region.AddItem(ChinaId));
+        east.AddItem(ChinaId);
+        var exception = Assert.Throws<BusinessException>(() => east.AddItem(ChinaId));
         Assert.Equal("AlreadyExistsCountryId", exception.Code);
     }
 

@@ -72,7 +72,7 @@ public class Region : Entity<Guid>, ITree<Region>
         Guid? parentId,
         string name,
         string? shortName = null,
-        int displayOrder = 0)
+        int displayOrder = 0) : this()
     {
         Id = id;
         ParentId = parentId;
