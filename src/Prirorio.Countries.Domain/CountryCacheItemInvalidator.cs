@@ -7,11 +7,11 @@ using Prirorio.Domain.Entities.Events;
 namespace Prirorio.Countries;
 
 [DependencyInjection(DependencyInjectionInclude.Interfaces)]
-public class CountryCacheItemInvalidtor : ILocalEventHandler<EntityChangedEventData<Country>>
+public class CountryCacheItemInvalidator : ILocalEventHandler<EntityChangedEventData<Country>>
 {
     private readonly ICountryStore _countryStore;
 
-    public CountryCacheItemInvalidtor(
+    public CountryCacheItemInvalidator(
         ICountryStore countryStore
         )
     {
