@@ -9,7 +9,7 @@ namespace Prirorio.Countries;
 public interface ICountryStore
 {
     Task<IEnumerable<Country>> GetAllAsync(
-        CancellationToken cancellationToken1 = default);
+        CancellationToken cancellationToken = default);
 
     Task<IEnumerable<Country>> GetListAsync(
         Guid? parentId = default,
