@@ -27,36 +27,31 @@ public class CountryStore : ICountryStore
 
     public async Task<IEnumerable<Country>> GetAllAsync(CancellationToken cancellationToken = default)
     {
-        var r = await Cache.GetOrAddAsync(AllCacheKey, async () =>
+        return await Cache.GetOrAddAsync(AllCacheKey, async () =>
         {
             await using var uow = UnitOfWorkManager.Begin();
-            var countrys = await CountryRepository.GetListAsync(cancellationToken: cancellationToken)
+            var countries = await CountryRepository.GetListAsync(cancellationToken: cancellationToken)
                 .ConfigureAwait(false);
-            var data = new CountryCacheItems(countrys);
-            return data;
+            return new CountryCacheItems(countries);
         }, () => new DistributedCacheEntryOptions
         {
             AbsoluteExpirationRelativeToNow = TimeSpan.FromDays(30)
         }, cancellationToken: cancellationToken).ConfigureAwait(false);
-
-        return r;
     }
 
     public async Task<IEnumerable<Country>> GetListAsync(Guid? parentId = null,
         CancellationToken cancellationToken = default)
     {
         var cacheKey = $"{parentId ?? Guid.Empty}";
-        var r = await Cache.GetOrAddAsync(cacheKey, async () =>
+        return await Cache.GetOrAddAsync(cacheKey, async () =>
         {
             await using var uow = UnitOfWorkManager.Begin();
-            var counties = await CountryRepository.GetListAsync(parentId, cancellationToken).ConfigureAwait(false);
-            var data = new CountryCacheItems(counties);
-            return data;
+            var countries = await CountryRepository.GetListAsync(parentId, cancellationToken).ConfigureAwait(false);
+            return new CountryCacheItems(countries);
         }, () => new DistributedCacheEntryOptions
         {
             AbsoluteExpirationRelativeToNow = TimeSpan.FromDays(30)
         }, cancellationToken: cancellationToken).ConfigureAwait(false);
-        return r;
     }
 
     public async Task<ILookup<Guid?, Country>> GetListAsync(List<Guid>? parentIds = null,
@@ -71,9 +66,9 @@ public class CountryStore : ICountryStore
 
             var q = await CountryRepository.WithParentAsync(await CountryRepository.GetQueryableAsync().ConfigureAwait(false), false).ConfigureAwait(false);
             q = q.Where(x => keys.Select(k => new Guid(k)).Contains(x.ParentId ?? Guid.Empty));
-            var counties = await q.ToListAsync(cancellationToken).ConfigureAwait(false);
+            var countries = await q.ToListAsync(cancellationToken).ConfigureAwait(false);
 
-            var group = counties.GroupBy(x => $"{x.ParentId ?? Guid.Empty}");
+            var group = countries.GroupBy(x => $"{x.ParentId ?? Guid.Empty}");
             list.AddRange(group
                 .Select(x => new KeyValuePair<string, CountryCacheItems>(x.Key, new CountryCacheItems(x))));
             return list;
