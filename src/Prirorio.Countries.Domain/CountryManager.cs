@@ -44,7 +44,7 @@ public class CountryManager : DomainService
             {
                 if (PinyinHelper.IsChinese(name[0]))
                 {
-                    pinyin = TinyPinyin.PinyinHelper.GetPinyin(name, " ");
+                    pinyin = PinyinHelper.GetPinyin(name, " ");
                     pinyinFirst = pinyin[0].ToString();
                 }
             }
@@ -129,7 +129,7 @@ public class CountryManager : DomainService
             {
                 if (PinyinHelper.IsChinese(name[0]))
                 {
-                    pinyin = TinyPinyin.PinyinHelper.GetPinyin(name, " ");
+                    pinyin = PinyinHelper.GetPinyin(name, " ");
                     pinyinFirst = pinyin[0].ToString();
                 }
             }
