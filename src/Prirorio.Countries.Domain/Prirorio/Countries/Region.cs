@@ -91,7 +91,7 @@ public class Region : Entity<Guid>, ITree<Region>
         if (!Items.Any(x => x.CountryId == countryId))
         {
             var item = new RegionItem(Id, countryId);
-            Items!.Add(item);
+            Items.Add(item);
             return item;
         }
 
